@@ -477,10 +477,9 @@ class LookupInformation
 		str_AccountRole="Administrators";
 		}
 
-	DirectoryInfo diDirInfo=new DirectoryInfo(str_Selectedpath);
-
 	try
 		{
+		DirectoryInfo diDirInfo=new DirectoryInfo(str_Selectedpath);
 		DirectorySecurity dsDirSecurity=diDirInfo.GetAccessControl();
 		}
 	catch (Exception myException)

@@ -195,5 +195,58 @@ class LookupProcesses
 	return 0;
 	}
 
+	public int DetectExcelProcess()
+	{
+	string myResult=string.Empty;
+	Process myGetProcess;
+	Process[] GetProcessByName;
+	bool bl_routine=true;
+	int int_Index=0;
+
+	if (bl_ExcelProcess)
+		{
+		do
+		{
+		myResult=string.Empty;
+
+		myGetProcess=Process.GetProcessById(arr_ExcelProcessId[int_Index]);
+		GetProcessByName=Process.GetProcessesByName(arr_ExcelProcessName[int_Index]);
+
+		try
+			{
+			MessageBox.Show("Excel® is still running.\n\nPlease close any open workbook to continue installation,"+
+			"\nthen select 'OK'.", "QUARANIA Systems Inc - What'sBest!® - Installation", MessageBoxButtons.OK);
+
+				if (GetProcessByName[0].HasExited is not true)
+					{
+					myGetProcess.CloseMainWindow();
+
+					myGetProcess.WaitForExit(3000);
+
+					myGetProcess.Refresh();
+
+					myGetProcess.Close();
+
+					GetProcessByName[0].Kill();
+					}
+			}
+		catch (Exception myEx)
+			{
+			myResult=myEx.Message;
+			}
+
+		int_Index++;
+		if (arr_ExcelProcessId[int_Index] == 0)
+			{
+			bl_routine=false;
+			}
+
+		} while (bl_routine);
+
+		} /// end bl_ExcelProcess
+
+	return 0;
+	}
+
 	}
 }
