@@ -12,7 +12,7 @@ namespace SetupInstall
 
         private void Form1_VisibleChanged(object sender, EventArgs e)
         {
-            // Program shows, hides and then shows the form as a dialog: keep it usable each time it appears
+            // Under Mono the form comes back disabled from Program's Show, Hide and ShowDialog: keep it usable while visible
             if (Visible) Enabled = true;
         }
     }
