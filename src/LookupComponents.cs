@@ -797,7 +797,7 @@ namespace SetupInstall
                 }
                 if (RemoveItem == true)
                 {
-                    dir.Delete();
+                    dir.Delete(true);
                 }
             }
 
@@ -818,7 +818,7 @@ namespace SetupInstall
                 }
                 if (RemoveItem == true)
                 {
-                    dir.Delete();
+                    dir.Delete(true);
                 }
             }
             String wstr = String.Format("str_KeyClassesInstallShieldProductCodeFolder: {0}\n" +

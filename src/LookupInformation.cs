@@ -123,9 +123,9 @@ class LookupInformation
 			success=GetBinaryType(myLocation, out type);
 			if (success && type==6) { int_Officedetectbinarytype=64; }
 				else if (success) { int_Officedetectbinarytype=32; }
-				else { int_Officedetectbinarytype=0; }
+				else if (int_ExcelFound == 0) { int_Officedetectbinarytype=0; }
 
-			if (int_Officedetectbinarytype != 0)
+			if (success)
 				{
 				int_ExcelFound++;
 				switch (int_Index)
@@ -270,9 +270,9 @@ class LookupInformation
 
 			int_Index=myLocation.IndexOf("\\Office", 0, myLocation.Length);
 			str_Office_version_lookup=myLocation;
-			str_Office_version_lookup=str_Office_version_lookup.Remove(0, int_Index+7);
+			if (int_Index != -1) str_Office_version_lookup=str_Office_version_lookup.Remove(0, int_Index+7);
 			int_IndexSub=str_Office_version_lookup.IndexOf("\\", 0, str_Office_version_lookup.Length);
-			str_Office_version_lookup=str_Office_version_lookup.Substring(0, int_IndexSub);
+			if (int_IndexSub != -1) str_Office_version_lookup=str_Office_version_lookup.Substring(0, int_IndexSub);
 		
 			if (int_Officedetectbinarytype != 0)
 				{

@@ -107,11 +107,11 @@ class LookupProcesses
 		{
 		myResult=string.Empty;
 
-		myGetProcess=Process.GetProcessById(arr_SetupLauncherProcessId[int_Index]);
-		GetProcessByName=Process.GetProcessesByName(arr_SetupLauncherProcessName[int_Index]);
-
 		try
 			{
+			myGetProcess=Process.GetProcessById(arr_SetupLauncherProcessId[int_Index]);
+			GetProcessByName=Process.GetProcessesByName(arr_SetupLauncherProcessName[int_Index]);
+
 			myGetProcess.CloseMainWindow();
 
 			myGetProcess.Refresh();
@@ -152,13 +152,13 @@ class LookupProcesses
 		{
 		myResult=string.Empty;
 
-		myGetProcess=Process.GetProcessById(arr_WhatsBestProcessId[int_Index]);
-		GetProcessByName=Process.GetProcessesByName(arr_WhatsBestProcessName[int_Index]);
-		myResult=myGetProcess.MainWindowTitle.ToString()+" ; "+myGetProcess.ProcessName.ToString()+" ; "+myGetProcess.Handle.ToString()+" ; "+
-		GetProcessByName[0].Handle.ToString();
-
 		try
 			{
+			myGetProcess=Process.GetProcessById(arr_WhatsBestProcessId[int_Index]);
+			GetProcessByName=Process.GetProcessesByName(arr_WhatsBestProcessName[int_Index]);
+			myResult=myGetProcess.MainWindowTitle.ToString()+" ; "+myGetProcess.ProcessName.ToString()+" ; "+myGetProcess.Handle.ToString()+" ; "+
+			GetProcessByName[0].Handle.ToString();
+
 			MessageBox.Show("What'sBest! solver is still running.\n\nPlease close any active workbook to continue installation,"+
 			"\nthen select 'OK'.", "QUARANIA Systems Inc - What'sBest!® - Installation", MessageBoxButtons.OK);
 
@@ -209,11 +209,11 @@ class LookupProcesses
 		{
 		myResult=string.Empty;
 
-		myGetProcess=Process.GetProcessById(arr_ExcelProcessId[int_Index]);
-		GetProcessByName=Process.GetProcessesByName(arr_ExcelProcessName[int_Index]);
-
 		try
 			{
+			myGetProcess=Process.GetProcessById(arr_ExcelProcessId[int_Index]);
+			GetProcessByName=Process.GetProcessesByName(arr_ExcelProcessName[int_Index]);
+
 			MessageBox.Show("Excel® is still running.\n\nPlease close any open workbook to continue installation,"+
 			"\nthen select 'OK'.", "QUARANIA Systems Inc - What'sBest!® - Installation", MessageBoxButtons.OK);
 

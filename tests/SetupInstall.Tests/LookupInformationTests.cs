@@ -38,6 +38,20 @@ namespace SetupInstall.Tests
         }
 
         [Fact]
+        public void LeftoverKeyOfAnUninstalledNewerOfficeKeepsTheOlderExcelsBitness()
+        {
+            string folder = Folder("Office15");
+            WriteExcel(folder, 0x8664);
+            SetValue(Registry.LocalMachine, @"SOFTWARE\Microsoft\Office\15.0\Excel\InstallRoot", "Path", folder + "/");
+            SetValue(Registry.LocalMachine, InstallRoot16, "Path", Folder("Office16") + "/");
+
+            LookupInformation lookupinformation = Detect();
+
+            Assert.Equal(64, lookupinformation.int_setup3264);
+            Assert.EndsWith("'1' Excel®: '2013'.", lookupinformation.strdlg_Text1_version);
+        }
+
+        [Fact]
         public void NoExcelStillReachesTheDialogWithAPermissionsMessage()
         {
             LookupInformation lookupinformation = Detect();
@@ -79,6 +93,18 @@ namespace SetupInstall.Tests
 
             Assert.EndsWith(": '2013'.", lookupinformation.strdlg_Text1_version);
             Assert.Equal(excelPath + @"Library\QuaraniaWB", lookupinformation.strdlg_Text3_location);
+        }
+
+        [Fact]
+        public void AppPathsOutsideAnOfficeFolderIsShownAsNotSupported()
+        {
+            string folder = Folder("Excel");
+            WriteExcel(folder, 0x014C);
+            SetValue(Registry.LocalMachine, @"SOFTWARE\Microsoft\Windows\CurrentVersion\App Paths\excel.exe", "Path", folder + "/");
+
+            LookupInformation lookupinformation = Detect();
+
+            Assert.EndsWith("'1' Excel®: - not supported/too old -.", lookupinformation.strdlg_Text1_version);
         }
 
         [Fact]
