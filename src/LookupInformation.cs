@@ -604,7 +604,7 @@ class LookupInformation
 	///O365, 2016+2019, and 2019
 	public void Differentiate_O365_2016_2019()
 	{
-	RegistryKey MachineRegistryKey, subKey;
+	RegistryKey UserRegistryKey, subKey;
 	string str_path1=string.Empty;
 	bool bl_2019=false;
 	bool bl_o365=false;
@@ -621,13 +621,13 @@ class LookupInformation
 
 
 	if (System.Environment.Is64BitOperatingSystem is true)
-	MachineRegistryKey=RegistryKey.OpenBaseKey(RegistryHive.CurrentUser, RegistryView.Registry64);
+	UserRegistryKey=RegistryKey.OpenBaseKey(RegistryHive.CurrentUser, RegistryView.Registry64);
 	else
-	MachineRegistryKey=RegistryKey.OpenBaseKey(RegistryHive.CurrentUser, RegistryView.Registry32);
+	UserRegistryKey=RegistryKey.OpenBaseKey(RegistryHive.CurrentUser, RegistryView.Registry32);
 
-	if (MachineRegistryKey != null)
+	if (UserRegistryKey != null)
 		{
-		subKey=MachineRegistryKey.OpenSubKey(str_path1);
+		subKey=UserRegistryKey.OpenSubKey(str_path1);
 
 		if (subKey != null)
 			{
@@ -673,7 +673,7 @@ class LookupInformation
 		if (subKey != null) subKey.Close();
 		}
 
-	if (MachineRegistryKey != null) MachineRegistryKey.Close();
+	if (UserRegistryKey != null) UserRegistryKey.Close();
 
 	}
 
