@@ -163,7 +163,6 @@ namespace SetupInstall
             string str_KeyString = String.Empty;
             string str_ValueName = String.Empty;
             string str_workstring = String.Empty;
-            string str_Name = String.Empty;
             RegistryKey key;
             if (Environment.Is64BitOperatingSystem == true)
             {
@@ -183,7 +182,7 @@ namespace SetupInstall
                     int_CheckUpdateKeyFound = int_CheckUpdateKeyFound + 1;
                     foreach (String str_value in reg_key.GetValueNames())
                     {
-                        str_ValueName = str_value.ToString();
+                        str_ValueName = str_value;
                         if (str_ValueName.IndexOf("WhatsBestCheckUpdate", 0) != -1)
                         {
                             int_WhatsBestCheckUpdateValueNameFound = int_WhatsBestCheckUpdateValueNameFound + 1;
@@ -221,7 +220,7 @@ namespace SetupInstall
                     int_LanguageKeyFound = int_LanguageKeyFound + 1;
                     foreach (String str_value in reg_key.GetValueNames())
                     {
-                        str_ValueName = str_value.ToString();
+                        str_ValueName = str_value;
                         if (str_ValueName.IndexOf("WhatsBestLanguage", 0) != -1)
                         {
                             int_WhatsBestLanguageValueNameFound = int_WhatsBestLanguageValueNameFound + 1;
@@ -258,7 +257,7 @@ namespace SetupInstall
                     int_RegistrationKeyFound = int_RegistrationKeyFound + 1;
                     foreach (String str_value in reg_key.GetValueNames())
                     {
-                        str_ValueName = str_value.ToString();
+                        str_ValueName = str_value;
                         int_AnyRegistrationValueNameFound = int_AnyRegistrationValueNameFound + 1;
                         if (RemoveItem == true)
                         {
@@ -344,7 +343,6 @@ namespace SetupInstall
             bool bool_TestLicFiles = false;
 
             int int_TestLINDOWBDirectory = 0; // assume no files
-            int int_TestWBDirectory = 0; // assume no files
 
             int int_directoryQuaraniaWBFoundIndex = lst_FolderQuaraniaWB_Components.Count;
             short[] intarr_directoryQuaraniaWBFound = new short[int_directoryQuaraniaWBFoundIndex + 1];
@@ -386,7 +384,7 @@ namespace SetupInstall
 
                     foreach (String filename in demolicensefiles)
                     {
-                        strdirs[i] = filename.ToString();
+                        strdirs[i] = filename;
                         i = i + 1;
                     }
 
@@ -466,7 +464,6 @@ namespace SetupInstall
                 // check if it has files
                 foreach (FileInfo file in dir.GetFiles())
                 {
-                    string str_filename = file.Name;
                     int_fileWBFound = int_fileWBFound + 1;
                     if (RemoveItem == true)
                     {
@@ -504,7 +501,7 @@ namespace SetupInstall
                 {
                     if (intarr_directoryQuaraniaWBFound[i] == 1)
                     {
-                        str_Display_Folders = str_Display_Folders + lst_FolderQuaraniaWB_Components[i].ToString() + "\n\n";
+                        str_Display_Folders = str_Display_Folders + lst_FolderQuaraniaWB_Components[i] + "\n\n";
                     }
                 }
                 if (int_directoryWBFound_display == 1)
@@ -536,7 +533,6 @@ namespace SetupInstall
             string str_workstring = String.Empty;
             RegistryKey key;
             string str_KeyData = String.Empty;
-            string str_Name = String.Empty;
 
             int_KeyLocalInstallShieldProductCodeFound = 0;
             if (Environment.Is64BitOperatingSystem == true)
@@ -561,7 +557,7 @@ namespace SetupInstall
                 {
                     foreach (String str_value in reg_key.GetValueNames())
                     {
-                        str_ValueName = str_value.ToString();
+                        str_ValueName = str_value;
                         str_KeyData = reg_key.GetValue(str_ValueName).ToString();
                         if (str_KeyData.IndexOf(str_KeyInstallShieldProductCode, 0) != -1)
                         {
@@ -624,7 +620,7 @@ namespace SetupInstall
                 {
                     foreach (String str_value in reg_key.GetValueNames())
                     {
-                        str_ValueName = str_value.ToString();
+                        str_ValueName = str_value;
                         str_KeyData = reg_key.GetValue(str_ValueName).ToString();
                         if (str_KeyData.IndexOf(str_KeyInstallShieldProductCode, 0) != -1)
                         {
@@ -735,7 +731,6 @@ namespace SetupInstall
                 // check if it has files
                 foreach (FileInfo file in dir.GetFiles())
                 {
-                    string str_filename = file.Name;
                     int_KeyClassesInstallShieldProductCodeFileFound = int_KeyClassesInstallShieldProductCodeFileFound + 1;
                     if (RemoveItem == true)
                     {
@@ -766,7 +761,6 @@ namespace SetupInstall
                 // check if it has files
                 foreach (FileInfo file in dir.GetFiles())
                 {
-                    string str_filename = file.Name;
                     int_KeyLocalInstallShieldProductCodeFileFound = int_KeyLocalInstallShieldProductCodeFileFound + 1;
                     if (RemoveItem == true)
                     {
@@ -788,7 +782,6 @@ namespace SetupInstall
                 // check if it has files
                 foreach (FileInfo file in dir.GetFiles())
                 {
-                    string str_filename = file.Name;
                     int_KeyInstallShieldProductCodeFolderFileFound = int_KeyInstallShieldProductCodeFolderFileFound + 1;
                     if (RemoveItem == true)
                     {
@@ -809,7 +802,6 @@ namespace SetupInstall
                 // check if it has files
                 foreach (FileInfo file in dir.GetFiles())
                 {
-                    string str_filename = file.Name;
                     int_KeyInstallShieldProductCodeFolderFileFound = int_KeyInstallShieldProductCodeFolderFileFound + 1;
                     if (RemoveItem == true)
                     {

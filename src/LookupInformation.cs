@@ -378,7 +378,7 @@ class LookupInformation
 
 			   if (int_Index2 != -1)
 					{
-					myFetchedData=(string)subKey.GetValue(KeyValue.ToString());
+					myFetchedData=(string)subKey.GetValue(KeyValue);
 
 					if (myFetchedData != null)
 						{
@@ -416,7 +416,7 @@ class LookupInformation
 				{
 				foreach (string myKeyValue in subKey.GetValueNames())
 				   {
-				   str_value1=myKeyValue.ToString();
+				   str_value1=myKeyValue;
 					int_Index2=str_value1.ToLower().IndexOf("wba.xla", 0);
 
 					if (int_Index2 != -1)
@@ -633,10 +633,8 @@ class LookupInformation
 			{
 			foreach (string KeyValue in subKey.GetValueNames())
 				{
-				string str_keyValue=KeyValue.ToString();
-
-				if (str_keyValue.IndexOf("2019", 0) != -1) { bl_2019=true; }
-				if (str_keyValue.IndexOf("o365", 0) != -1) { bl_o365=true; }
+				if (KeyValue.IndexOf("2019", 0) != -1) { bl_2019=true; }
+				if (KeyValue.IndexOf("o365", 0) != -1) { bl_o365=true; }
 				}
 
 			if (bl_2019 is true && bl_o365 is not false)
